@@ -148,6 +148,8 @@ namespace RSSpawnEditor
           private void Reset_Click(object sender, RoutedEventArgs e)
           {
                ListViewItem lvi = (SpawnList.SelectedItem as ListViewItem);
+               if (lvi == null || lvi.Tag.ToString() == "new")
+                    return;
                NPCSpawn npc = Service.FindSpawn(Int32.Parse(lvi.Tag.ToString()));
                Npc_Name.Text = npc.name;
                Id.Text = npc.npcId.ToString();

@@ -51,7 +51,7 @@ namespace RSSpawnEditor
                         // Splitting on single spaces and tabs turns "spawn =\t" into fields 0 and
                         // 1, so the npc id is at index 2. Runs of separators give empty fields
                         // that int.Parse rejects.
-                        String[] br = line.Split(' ', '\t');
+                        String[] br = line.Split(new char[] { ' ', '\t' }, 11);
                         NPCSpawn npc = new NPCSpawn();
                         npc.id = id;
                         npc.npcId = int.Parse(br[2]);
@@ -62,8 +62,8 @@ namespace RSSpawnEditor
                         npc.maxhit = int.Parse(br[7]);
                         npc.attack = int.Parse(br[8]);
                         npc.defence = int.Parse(br[9]);
-                        // Only the field at index 10 is kept, so a description containing a space
-                        // or tab is cut at the first one.
+                        // The split stops at 11 fields, so index 10 holds the rest of the line,
+                        // spaces included.
                         npc.name = br[10];
 
                         l.spawnList.Add(npc);
