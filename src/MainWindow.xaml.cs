@@ -30,10 +30,14 @@ namespace RSSpawnEditor
                OpenFileDialog fileDialog = new OpenFileDialog();
                fileDialog.Title = "Choose the spawn file";
                fileDialog.Multiselect = false;
-               fileDialog.ShowDialog();
+               // There is nothing to edit without a file, so cancelling the dialog ends the program.
+               if (fileDialog.ShowDialog() != true)
+               {
+                    Application.Current.Shutdown();
+                    return;
+               }
                this.fileName = fileDialog.FileName;
 
-               // Runs even when no file was chosen; LoadDatabase then opens an empty path.
                Service.LoadDatabase(this.fileName);
 
                foreach (Location l in Service.LocationList)
@@ -99,6 +103,16 @@ namespace RSSpawnEditor
           private void SaveDB_Click(object sender, RoutedEventArgs e)
           {
                ListViewItem lvi = (SpawnList.SelectedItem as ListViewItem);
+               // LoadView leaves no row selected, so a row must be chosen again before the next save.
+               if (lvi == null)
+                    return;
+               // Every number is checked before any field is set, so a bad entry changes nothing. A
+               // blank area would be written as a header too short to load.
+               if (Location.Text == "" || !new String[] { Id.Text, Walk.Text, X.Text, Y.Text, Z.Text, MaxHit.Text, Attack.Text, Defence.Text }.All(t => Int32.TryParse(t, out _)))
+               {
+                    MessageBox.Show("Fill in Location, and a whole number in every field but Name.");
+                    return;
+               }
                NPCSpawn npc = new NPCSpawn();
                // A new spawn only gets an id here and is not in any area until it is added below.
                if (this.newspawn)
@@ -110,8 +124,6 @@ namespace RSSpawnEditor
                     npc = Service.FindSpawn(Int32.Parse(lvi.Tag.ToString()));
                }
                npc.name = Npc_Name.Text;
-               // Any non-numeric field throws here, after an existing spawn has already taken the
-               // new name.
                npc.npcId = Int32.Parse(Id.Text);
                npc.walk = Int32.Parse(Walk.Text);
                npc.x = Int32.Parse(X.Text);

@@ -15,65 +15,64 @@ namespace RSSpawnEditor
         /// </summary>
         public static void LoadDatabase(String FileName)
         {
-            StreamReader sr = new StreamReader(FileName);
-
-            String line = sr.ReadLine();
-            // Ids are assigned in file order starting at 0 and are not stored in the file, so they
-            // change on every reload.
-            int id = 0;
-            // Spawn lines before the first area header go into this Location, which is never added
-            // to LocationList, so they are dropped on save.
-            Location l = new Location();
-            while (line != null)
+            using (StreamReader sr = new StreamReader(FileName))
             {
-                // Lines of two characters or fewer are skipped.
-                if (line != "" && line.Count() > 2)
+                String line = sr.ReadLine();
+                // Ids are assigned in file order starting at 0 and are not stored in the file, so they
+                // change on every reload.
+                int id = 0;
+                // Spawn lines before the first area header go into this Location, which is never added
+                // to LocationList, so they are dropped on save.
+                Location l = new Location();
+                while (line != null)
                 {
-                    // A line with "//" but not "///" is an area header; a repeated header name
-                    // reuses the existing area instead of creating a second one.
-                    if (line.Contains("//") && !line.Contains("///"))
+                    // Lines of two characters or fewer are skipped.
+                    if (line != "" && line.Count() > 2)
                     {
-                        line = line.Replace("/", "");
+                        // A line with "//" but not "///" is an area header; a repeated header name
+                        // reuses the existing area instead of creating a second one.
+                        if (line.Contains("//") && !line.Contains("///"))
+                        {
+                            line = line.Replace("/", "");
 
-                        if(FindLocation(line) == null)
-                        {
-                            l = new Location();
-                            l.name = line;
-                            LocationList.Add(l);
+                            if(FindLocation(line) == null)
+                            {
+                                l = new Location();
+                                l.name = line;
+                                LocationList.Add(l);
+                            }
+                            else
+                            {
+                                l = FindLocation(line);
+                            }
                         }
-                        else
+                        else if (!line.Contains("/*") && !line.Contains("///"))
                         {
-                            l = FindLocation(line);
+                            // Splitting on single spaces and tabs turns "spawn =\t" into fields 0 and
+                            // 1, so the npc id is at index 2. Runs of separators give empty fields
+                            // that int.Parse rejects.
+                            String[] br = line.Split(new char[] { ' ', '\t' }, 11);
+                            NPCSpawn npc = new NPCSpawn();
+                            npc.id = id;
+                            npc.npcId = int.Parse(br[2]);
+                            npc.x = int.Parse(br[3]);
+                            npc.y = int.Parse(br[4]);
+                            npc.z = int.Parse(br[5]);
+                            npc.walk = int.Parse(br[6]);
+                            npc.maxhit = int.Parse(br[7]);
+                            npc.attack = int.Parse(br[8]);
+                            npc.defence = int.Parse(br[9]);
+                            // The split stops at 11 fields, so index 10 holds the rest of the line,
+                            // spaces included.
+                            npc.name = br[10];
+
+                            l.spawnList.Add(npc);
+                            id++;
                         }
                     }
-                    else if (!line.Contains("/*") && !line.Contains("///"))
-                    {
-                        // Splitting on single spaces and tabs turns "spawn =\t" into fields 0 and
-                        // 1, so the npc id is at index 2. Runs of separators give empty fields
-                        // that int.Parse rejects.
-                        String[] br = line.Split(new char[] { ' ', '\t' }, 11);
-                        NPCSpawn npc = new NPCSpawn();
-                        npc.id = id;
-                        npc.npcId = int.Parse(br[2]);
-                        npc.x = int.Parse(br[3]);
-                        npc.y = int.Parse(br[4]);
-                        npc.z = int.Parse(br[5]);
-                        npc.walk = int.Parse(br[6]);
-                        npc.maxhit = int.Parse(br[7]);
-                        npc.attack = int.Parse(br[8]);
-                        npc.defence = int.Parse(br[9]);
-                        // The split stops at 11 fields, so index 10 holds the rest of the line,
-                        // spaces included.
-                        npc.name = br[10];
-
-                        l.spawnList.Add(npc);
-                        id++;
-                    }
+                    line = sr.ReadLine();
                 }
-                line = sr.ReadLine();
             }
-
-            sr.Close();
         }
 
         public static void SaveDatabase(String FileName)
