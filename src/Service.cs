@@ -51,20 +51,20 @@ namespace RSSpawnEditor
                             // Splitting on single spaces and tabs turns "spawn =\t" into fields 0 and
                             // 1, so the npc id is at index 2. Runs of separators give empty fields
                             // that int.Parse rejects.
-                            String[] br = line.Split(new char[] { ' ', '\t' }, 11);
+                            String[] fields = line.Split(new char[] { ' ', '\t' }, 11);
                             NPCSpawn npc = new NPCSpawn();
                             npc.id = id;
-                            npc.npcId = int.Parse(br[2]);
-                            npc.x = int.Parse(br[3]);
-                            npc.y = int.Parse(br[4]);
-                            npc.z = int.Parse(br[5]);
-                            npc.walk = int.Parse(br[6]);
-                            npc.maxhit = int.Parse(br[7]);
-                            npc.attack = int.Parse(br[8]);
-                            npc.defence = int.Parse(br[9]);
+                            npc.npcId = int.Parse(fields[2]);
+                            npc.x = int.Parse(fields[3]);
+                            npc.y = int.Parse(fields[4]);
+                            npc.z = int.Parse(fields[5]);
+                            npc.walk = int.Parse(fields[6]);
+                            npc.maxhit = int.Parse(fields[7]);
+                            npc.attack = int.Parse(fields[8]);
+                            npc.defence = int.Parse(fields[9]);
                             // The split stops at 11 fields, so index 10 holds the rest of the line,
                             // spaces included.
-                            npc.name = br[10];
+                            npc.name = fields[10];
 
                             l.spawnList.Add(npc);
                             id++;
@@ -133,22 +133,22 @@ namespace RSSpawnEditor
 
         public static void RemoveSpawnFromLocation(int id)
         {
-            NPCSpawn del = null;
-            Location del2 = null;
+            NPCSpawn delSpawn = null;
+            Location delLocation = null;
             foreach (Location l in LocationList)
             {
                 foreach (NPCSpawn npc in l.spawnList)
                 {
                     if(npc.id == id)
                     {
-                        del2 = l;
-                        del = npc;
+                        delLocation = l;
+                        delSpawn = npc;
                     }
                 }
             }
 
-            if(del2 != null && del != null)
-                del2.spawnList.Remove(del);
+            if(delLocation != null && delSpawn != null)
+                delLocation.spawnList.Remove(delSpawn);
         }
 
         /// <summary>
