@@ -53,12 +53,12 @@ namespace RSSpawnEditor
                     }
                }
 
-               ListViewItem lvi1 = new ListViewItem();
-               lvi1.Content = "[Create New Spawn]";
+               ListViewItem newSpawnItem = new ListViewItem();
+               newSpawnItem.Content = "[Create New Spawn]";
                // The "new" tag marks the row that starts a new spawn; every handler checks for it
                // before parsing the tag as an id.
-               lvi1.Tag = "new";
-               SpawnList.Items.Add(lvi1);
+               newSpawnItem.Tag = "new";
+               SpawnList.Items.Add(newSpawnItem);
                SpawnList.SelectedIndex = 0;
           }
 
@@ -206,9 +206,7 @@ namespace RSSpawnEditor
                if (Search.IsFocused && e.Key == Key.Return)
                {
                     // Pressing Return in the search box runs the same search as the Search button.
-                    object sendB = new object();
-                    RoutedEventArgs eventB = new RoutedEventArgs();
-                    Search_Click(sendB, eventB);
+                    Search_Click(sender, e);
                }
 
                if(e.Key == Key.Delete)
@@ -247,10 +245,10 @@ namespace RSSpawnEditor
                     }
                }
 
-               ListViewItem lvi2 = new ListViewItem();
-               lvi2.Content = "[Create New Spawn]";
-               lvi2.Tag = "new";
-               SpawnList.Items.Add(lvi2);
+               ListViewItem newSpawnItem = new ListViewItem();
+               newSpawnItem.Content = "[Create New Spawn]";
+               newSpawnItem.Tag = "new";
+               SpawnList.Items.Add(newSpawnItem);
           }
      }
 }
